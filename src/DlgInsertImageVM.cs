@@ -42,7 +42,7 @@ namespace RTFEditorEx
 
 					//Dialog for file search
 					Microsoft.Win32.FileDialog OpenDlg = new Microsoft.Win32.OpenFileDialog();
-					OpenDlg.Filter = "Image Files(*.jpg; *.jpeg; *.gif; *.png; *.bmp)|*.jpg; *.jpeg; *.gif; *.png; *.bmp";
+					OpenDlg.Filter = RTFEditorExStrings.FILE_DIALOG_FILTER;
 					if ( OpenDlg.ShowDialog() == true )
 					{
 						//Creating image and resize it
@@ -76,7 +76,7 @@ namespace RTFEditorEx
 				}
 				catch ( ArgumentException ex )
 				{
-					MessageBox.Show( ex.ToString(), "Error", MessageBoxButton.OK, MessageBoxImage.Error );
+					MessageBox.Show( ex.ToString(), RTFEditorExStrings.ERROR, MessageBoxButton.OK, MessageBoxImage.Error );
 				}
 			}
 

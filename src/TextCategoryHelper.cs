@@ -99,7 +99,7 @@ public static class TextCategoryHelper
 
         // Materialized before splitting, because splitting replaces runs in the tree and would
         // disturb a lazy walk over it.
-        var runs = GetRunsOverlappingRange(userSelection).ToList();
+        var runs = GetRunsOverlappingRange(userSelection).Reverse().ToList();
 
         if (runs.Count == 0)
         {
@@ -117,8 +117,8 @@ public static class TextCategoryHelper
 
         foreach (var run in runs)
         {
-            // Offsets are measured once up front; every run is split into the same number of
-            // symbols it replaces, so later runs keep the offsets they had.
+            // Offsets are measured once up front; runs are split from last to first, since a split
+            // adds symbols and so moves every run after it.
             List<Run> fromThisRun = TripleSplitRun(
                 originalRun: run,
                 selStartOffset: selStartOffset,
@@ -158,14 +158,9 @@ public static class TextCategoryHelper
         if (!caret.IsAtInsertionPosition)
             caret = caret.GetInsertionPosition(LogicalDirection.Forward);
 
-        // 2) Create the marker run
-        var markerRun = new Run(MarkerText);
-        // The tag is set on a run that is never added to the document; the inserted text goes into
-        // whatever run holds the caret.
+        // 2) Create the marker run and insert it, with its zero-width char, at the caret
+        var markerRun = new Run(MarkerText, caret);
         markerRun.SetValue(FrameworkElement.TagProperty, "CaretMarker");
-
-        // 3) Insert the zero-width char at the caret
-        caret.InsertTextInRun(MarkerText);
 
         // Return the tagged marker run if found, otherwise the created one
         var existing =

@@ -95,8 +95,8 @@ public static class TextRangeExt
                     }
                     break;
 
-                // Test if next context position is element start, e.g. Paragraph, Table, etc. 
-                case TextPointerContext.ElementStart:
+                // A paragraph's end stands for the line break that follows it in the range's text.
+                case TextPointerContext.ElementEnd:
                     if (adjacent is Paragraph)
                         offset -= 2;
                     break;
