@@ -170,7 +170,6 @@ public static class TextCategoryHelper
                     r.Text.Contains(MarkerText)
                     && (string)r.GetValue(FrameworkElement.TagProperty) == "CaretMarker");
 
-        // When no tagged run is found, the returned run is detached from the document.
         return existing ?? markerRun;
     }
 
