@@ -57,6 +57,9 @@ namespace RTFEditorEx
 					// Перемещение в Canvas: обновляем Canvas.Left и Canvas.Top
 					double newLeft = Canvas.GetLeft(element) + e.HorizontalChange;
 					double newTop = Canvas.GetTop(element) + e.VerticalChange;
+					// An unset offset reads as NaN and counts as 0.
+					if (double.IsNaN(newLeft)) newLeft = e.HorizontalChange;
+					if (double.IsNaN(newTop)) newTop = e.VerticalChange;
 
 					Canvas.SetLeft(element, newLeft);
 					Canvas.SetTop(element, newTop);

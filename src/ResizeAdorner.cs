@@ -192,8 +192,10 @@ namespace RTFEditorEx
 				// Рассчитываем новое значение высоты
 				double newTop = initialTop + e.VerticalChange; // Новый верхний край
 				double newHeight = initialTop + initialHeight - newTop; // Новая высота
-				// Height never drops below 20, and width follows through the ratio.
+				// Height never drops below 20, and width follows through the ratio; the top follows
+				// the clamped height, so the bottom edge stays.
 				newHeight = Math.Max(20, newHeight);           // Ограничиваем минимальной высотой
+				newTop = initialTop + initialHeight - newHeight;
 				double newWidth = newHeight * aspectRatio;    // Ширину пересчитываем по соотношению сторон
 															  // Рассчитываем новую позицию левой стороны, чтобы правая сторона осталась фиксированной
 				double newLeft = initialLeft + initialWidth - newWidth;

@@ -76,8 +76,9 @@ public static class TextRangeExt
                     }
                     break;
 
-                // Test if next context position is an embedded object.
-                case TextPointerContext.EmbeddedElement:
+                // Test if next context position is the start of an embedded object's container or
+                // of a list item, whose marker is part of the range's text.
+                case TextPointerContext.ElementStart:
 
                     if (adjacent is InlineUIContainer)
                     {
