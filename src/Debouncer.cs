@@ -21,10 +21,8 @@ namespace RTFEditorEx
 
 		private readonly Dictionary<string, Timer> _timers = new();
 		private readonly object _lock = new();
-#pragma warning disable CS0169, CS0414
 		private bool _disposed;
 		private SynchronizationContext _syncContext;
-#pragma warning restore CS0169, CS0414
 
 		public static Debouncer Instance => _instance.Value;
 
