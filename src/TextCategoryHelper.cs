@@ -261,9 +261,8 @@ public static class TextCategoryHelper
 
         var fullText = originalRun.Text;
         int len1 = splitStart - rStart;
-        // Since splitStart is already at least rStart, this equals splitEnd - splitStart; for run
-        // 10..20 and selection 14..17, lengths are 4, 3 and 3.
-        int len2 = splitEnd - Math.Max(splitStart, rStart);
+        // For run 10..20 and selection 14..17, lengths are 4, 3 and 3.
+        int len2 = splitEnd - splitStart;
         int len3 = rEnd - splitEnd;
 
         // Read through inheritance, so the outer pieces get a local copy of a category the
@@ -337,17 +336,17 @@ public static class TextCategoryHelper
         }
 
         // Collect categories of all runs in the range
-        var familySet = new HashSet<string>();
+        var categorySet = new HashSet<string>();
 
         foreach (var run in GetRunsOverlappingRange(range))
         {
-            string familyVal = (string)run.GetValue(TextCategoryHelper.TextCategoryProperty);
-            if(!string.IsNullOrEmpty(familyVal))
-                familySet.Add(familyVal);
+            string categoryVal = (string)run.GetValue(TextCategoryHelper.TextCategoryProperty);
+            if(!string.IsNullOrEmpty(categoryVal))
+                categorySet.Add(categoryVal);
         }
 
         // If exactly one unique category, return it; otherwise, null
-        return (familySet.Count == 1) ? familySet.First() : null;
+        return (categorySet.Count == 1) ? categorySet.First() : null;
     }
 
     /// <summary>
