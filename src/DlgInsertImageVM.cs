@@ -38,8 +38,6 @@ namespace RTFEditorEx
 			{
 				try
 				{
-					System.Windows.Controls.Image? resizeImg = null;
-
 					//Dialog for file search
 					Microsoft.Win32.FileDialog OpenDlg = new Microsoft.Win32.OpenFileDialog();
 					OpenDlg.Filter = RTFEditorExStrings.FILE_DIALOG_FILTER;
@@ -57,7 +55,7 @@ namespace RTFEditorEx
 
 						// Fixed 200 by 200 with Fill, so the picture's own proportions are not
 						// kept.
-						resizeImg = new System.Windows.Controls.Image { Source = bmpImg, Width = 200, Height = 200, Stretch = Stretch.Fill };
+						var resizeImg = new System.Windows.Controls.Image { Source = bmpImg, Width = 200, Height = 200, Stretch = Stretch.Fill };
 
 						//Add image to RichTextBox
 						TextPointer insertionPos = TBox.CaretPosition.GetInsertionPosition( LogicalDirection.Forward ) ?? TBox.CaretPosition;

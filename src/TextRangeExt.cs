@@ -87,10 +87,10 @@ public static class TextRangeExt
                     }
                     else if (adjacent is ListItem li)
                     {
-                        var txtRange1 = new TextRange(li.ElementStart, li.ElementEnd);
+                        var listItemRange = new TextRange(li.ElementStart, li.ElementEnd);
                         // The list marker text is taken to end at the first tab; the marker and
                         // tab are subtracted, and a list item with no tab subtracts nothing.
-                        int liOffset = txtRange1.Text.IndexOf('\t');
+                        int liOffset = listItemRange.Text.IndexOf('\t');
                         if (liOffset < 0) break;
                         offset -= (liOffset + 1);
                     }
